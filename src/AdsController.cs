@@ -238,3 +238,5 @@ public class AdsController : MonoBehaviour
     }
 
 }
+
+public enum InterstitialPlace { AfterPlay, AfterHeart, AfterAccessories, AfterSecret }

@@ -229,3 +229,187 @@ public static class MiniJsonExtensions
         return dict;
     }
 }
+
+/// <summary>
+/// The JSON codec the extensions above call. Decoding gives Hashtable, ArrayList, double, string,
+/// bool or null, and null for malformed text.
+/// </summary>
+public static class MiniJSON
+{
+    private static readonly System.Text.RegularExpressions.Regex _number =
+        new System.Text.RegularExpressions.Regex(@"\G-?(0|[1-9][0-9]*)(\.[0-9]+)?([eE][+-]?[0-9]+)?");
+
+    public static string jsonEncode(object json)
+    {
+        var sb = new System.Text.StringBuilder();
+        Encode(json, sb);
+        return sb.ToString();
+    }
+
+    public static object jsonDecode(string json)
+    {
+        if (json == null)
+            return null;
+        int i = 0;
+        try
+        {
+            object value = Value(json, ref i);
+            Skip(json, ref i);
+            return i == json.Length ? value : null;
+        }
+        catch
+        {
+            // Any failure of the parser (bad token, text cut short) means malformed text.
+            return null;
+        }
+    }
+
+    private static void Encode(object value, System.Text.StringBuilder sb)
+    {
+        if (value == null)
+            sb.Append("null");
+        else if (value is string || value is char)
+            Quote(value.ToString(), sb);
+        else if (value is bool b)
+            sb.Append(b ? "true" : "false");
+        else if (value is IDictionary table)
+        {
+            sb.Append('{');
+            string comma = "";
+            foreach (DictionaryEntry e in table)
+            {
+                sb.Append(comma);
+                comma = ",";
+                Quote(e.Key.ToString(), sb);
+                sb.Append(':');
+                Encode(e.Value, sb);
+            }
+            sb.Append('}');
+        }
+        else if (value is IList list)
+        {
+            sb.Append('[');
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (i > 0)
+                    sb.Append(',');
+                Encode(list[i], sb);
+            }
+            sb.Append(']');
+        }
+        else if (value is sbyte or byte or short or ushort or int or uint or long or ulong or float or double or decimal)
+            sb.Append(value is decimal || double.IsFinite(Convert.ToDouble(value))
+                ? ((IFormattable)value).ToString(null, System.Globalization.CultureInfo.InvariantCulture) : "null");
+        else
+            Quote(value.ToString(), sb);
+    }
+
+    private static void Quote(string s, System.Text.StringBuilder sb)
+    {
+        sb.Append('"');
+        foreach (char c in s)
+        {
+            int e = "\"\\\b\f\n\r\t".IndexOf(c);
+            if (e >= 0)
+                sb.Append('\\').Append("\"\\bfnrt"[e]);
+            else if (c < ' ')
+                sb.Append("\\u").Append(((int)c).ToString("x4"));
+            else
+                sb.Append(c);
+        }
+        sb.Append('"');
+    }
+
+    private static void Skip(string s, ref int i)
+    {
+        while (i < s.Length && " \t\r\n".IndexOf(s[i]) >= 0)
+            i++;
+    }
+
+    private static bool Eat(string s, ref int i, string token)
+    {
+        Skip(s, ref i);
+        if (string.CompareOrdinal(s, i, token, 0, token.Length) != 0)
+            return false;
+        i += token.Length;
+        return true;
+    }
+
+    private static void Need(string s, ref int i, string token)
+    {
+        if (!Eat(s, ref i, token))
+            throw new FormatException();
+    }
+
+    private static object Value(string s, ref int i)
+    {
+        if (Eat(s, ref i, "{"))
+        {
+            var table = new Hashtable();
+            if (Eat(s, ref i, "}"))
+                return table;
+            do
+            {
+                Skip(s, ref i);
+                string key = ReadString(s, ref i);
+                Need(s, ref i, ":");
+                table[key] = Value(s, ref i);
+            } while (Eat(s, ref i, ","));
+            Need(s, ref i, "}");
+            return table;
+        }
+        if (Eat(s, ref i, "["))
+        {
+            var list = new ArrayList();
+            if (Eat(s, ref i, "]"))
+                return list;
+            do
+                list.Add(Value(s, ref i));
+            while (Eat(s, ref i, ","));
+            Need(s, ref i, "]");
+            return list;
+        }
+        if (s[i] == '"')
+            return ReadString(s, ref i);
+        if (Eat(s, ref i, "true"))
+            return true;
+        if (Eat(s, ref i, "false"))
+            return false;
+        if (Eat(s, ref i, "null"))
+            return null;
+        var m = _number.Match(s, i);
+        if (!m.Success)
+            throw new FormatException();
+        i += m.Length;
+        return double.Parse(m.Value, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    private static string ReadString(string s, ref int i)
+    {
+        if (s[i++] != '"')
+            throw new FormatException();
+        var sb = new System.Text.StringBuilder();
+        for (char c; (c = s[i++]) != '"';)
+        {
+            if (c < ' ')
+                throw new FormatException();
+            if (c != '\\')
+            {
+                sb.Append(c);
+                continue;
+            }
+            c = s[i++];
+            int e = "\"\\/bfnrt".IndexOf(c);
+            if (c == 'u')
+            {
+                sb.Append((char)ushort.Parse(s.Substring(i, 4), System.Globalization.NumberStyles.AllowHexSpecifier));
+                i += 4;
+            }
+            else if (e >= 0)
+                sb.Append("\"\\/\b\f\n\r\t"[e]);
+            else
+                throw new FormatException();
+        }
+        return sb.ToString();
+    }
+}
