@@ -15,6 +15,9 @@ public static class Host
 {
     public const int Fps = 60;
 
+    /// <summary>Frames are paced at 60 a second of real time (the program); tests run them at once.</summary>
+    public static bool RealTime;
+
     public static void Start(string dataFolder)
     {
         Engine.Reset();
@@ -45,7 +48,11 @@ public static class Host
         {
             case "quit": return false;
             case "wait":
-                for (int i = Mathf.RoundToInt(Float(words[1]) * Fps); i > 0; i--) Frame();
+                for (int i = Mathf.RoundToInt(Float(words[1]) * Fps); i > 0; i--)
+                {
+                    Frame();
+                    if (RealTime) System.Threading.Thread.Sleep(1000 / Fps);
+                }
                 return true;
             case "show": Show(); break;
             case "focus": Engine.Focus(bool.Parse(words[1])); break;

@@ -11,6 +11,7 @@ public static class Program
 {
     public static void Main(string[] args)
     {
+        Host.RealTime = true;
         Host.Start(args.Length > 0 ? args[0] : "data");
         var lines = new BlockingCollection<string>();
         new Thread(() =>
