@@ -23,6 +23,6 @@ public class StartTests
         Assert.Matches("PawOpen.*\n.*PawClose.*\n.*Sound: Button", game.Output);
         game.Do("call GameController PlayClick", "call GameController HomeClick", "wait 1");
         Assert.Single(Engine.Roots.Where(r => r.GetComponent<AdsController>() != null));
-        Assert.Equal(1, game.Output.Split("Ads: initialized").Length - 1);
+        Assert.DoesNotContain("Ads: initialized", game.Output);
     }
 }
