@@ -22,7 +22,7 @@ public static class BuilderScene
         _canvas = gc.sideBar.transform.parent;
         var builderGo = Make.Go("BearBuilder");
         gc.builder = builderGo;
-        gc.sharePopup = Make.Add<SharePopup>(Make.Ui("SharePopup", _canvas, false));
+        gc.sharePopup = Make.Add<SharePopup>(Make.Ui("SharePanel", _canvas, false));
         var bars = Enumerable.Range(0, 10).Select(Bar).ToArray();
         var accItems = Slots(bars[8], "Acc", 3, null);
         var rewardPanel = Make.Add<RewardPanel>(Make.Ui("RewardPanel", _canvas, false, 0, 700), r =>

@@ -35,10 +35,20 @@ public sealed class GameRun : IDisposable
         PlayerPrefsExt.data = new Hashtable();
         typeof(ImageManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Billing.Store.AnswerPaid = false;
+        Forget(typeof(NatCamU.Core.NatCam), null);
+        Forget(typeof(GoogleMobileAds.Api.RewardBasedVideoAd), GoogleMobileAds.Api.RewardBasedVideoAd.Instance);
         Device.DeviceServices.CameraPermission = true;
         UnityEngine.Random.InitState(1);
         Host.Start(DataFolder);
         Host.Frame();
+    }
+
+    /// <summary>Sets the stand-in's state (fields and event handlers) back to a new process's.</summary>
+    private static void Forget(Type type, object target)
+    {
+        var flags = BindingFlags.NonPublic | BindingFlags.Public | (target == null ? BindingFlags.Static : BindingFlags.Instance);
+        foreach (var f in type.GetFields(flags).Where(f => !f.IsInitOnly))
+            f.SetValue(target, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
     }
 
     public void Quit()
