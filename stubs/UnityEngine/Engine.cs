@@ -325,7 +325,7 @@ namespace UnityEngine
             {
                 bool engineType = t.Assembly == typeof(Object).Assembly;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || engineType || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly)
+                    if ((f.IsPublic || engineType || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly)
                         f.SetValue(dst, CopyValue(f.GetValue(src), map));
             }
         }
@@ -348,7 +348,7 @@ namespace UnityEngine
                 foreach (var e in list) n.Add(CopyValue(e, map));
                 return n;
             }
-            if (type.IsSerializable && type.Namespace == null)
+            if (type.IsDefined(typeof(SerializableAttribute), false) && type.Namespace == null)
             {
                 var n = RuntimeHelpers.GetUninitializedObject(type);
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
