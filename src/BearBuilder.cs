@@ -129,6 +129,7 @@ public class BearBuilder : MonoBehaviour
     private int _accSetSound = 0;
     private Texture2D _tempTexture;
     private bool _firstSave = false;
+    private Coroutine _photoLoop;
 
     void Awake()
     {
@@ -306,7 +307,7 @@ public class BearBuilder : MonoBehaviour
         }
 
         SoundController.Instance.PlayTakeSelfie();
-        StartCoroutine(BearPhotoLoop());
+        _photoLoop = StartCoroutine(BearPhotoLoop());
     }
 
     /// <summary>
@@ -735,7 +736,7 @@ public class BearBuilder : MonoBehaviour
 
     public void ConfirmPhoto()
     {
-        StopCoroutine(BearPhotoLoop());
+        StopCoroutine(_photoLoop);
         bearSwitch.SetActive(false);
         AnalyticsController.Instance.Send(AnalyticsEventType.PhotoApprove, null);
         StartCoroutine(SaveScreenshot());

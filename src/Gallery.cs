@@ -27,7 +27,9 @@ public class Gallery : MonoBehaviour {
     }
 
     public void Close() {
-        // Textures are unloaded before the popup is destroyed so the loaded shots are freed.
+        // Textures are unloaded before the popup is destroyed so the loaded shots are freed; the
+        // popup is hidden first so its rows do not load them again before the destroy.
+        gameObject.SetActive(false);
         foreach (var h in holders) {
             h.Unload();
         }

@@ -85,7 +85,7 @@ public sealed class GameRun : IDisposable
     }
 
     /// <summary>The heart, its life animation and line: the food bar (J3).</summary>
-    public GameRun ToFood() { return BuildBear().Do("drag Heart 0 0", "wait 12"); }
+    public GameRun ToFood() { return BuildBear().Do("drag Heart 0 0", "wait 14"); }
 
     public GameRun ToAccessories() { return ToFood().Do("call BearBuilder SkipFood", "wait 4"); }
 

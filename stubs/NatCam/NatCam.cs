@@ -47,6 +47,11 @@ namespace NatCamU.Core
         // OnStart comes on the next frame, as the first camera frame would.
         public static void Play()
         {
+            if (!Implementation.HasPermissions)
+            {
+                Debug.Log("NatCam: camera permission refused");
+                return;
+            }
             _preview = new Texture2D(1280, 720);
             Debug.Log($"NatCam: front camera started 1280x720 ({Camera})");
             Engine.After(0, () => { if (IsPlaying) OnStart?.Invoke(); });

@@ -41,6 +41,11 @@ namespace UnityEngine
         /// <summary>Forgets every object, timer, asset and setting, as a new start of the player.</summary>
         public static void Reset()
         {
+            foreach (var g in objects)
+            {
+                g.destroyed = true;
+                foreach (var c in g.components) c.destroyed = true;
+            }
             objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear(); _timers.Clear(); Errors.Clear();
             Resources.assets.Clear();
             SceneManagement.SceneManager.builders.Clear();
