@@ -115,10 +115,16 @@ public static class Host
         return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>A finger presses the object, drags it to the world point and lifts.</summary>
+    /// <summary>A finger presses the object, drags it to the world point and lifts; while the input
+    /// blocker is up, it takes the touch.</summary>
     private static void Drag(GameObject go, Vector3 to)
     {
         if (go == null) return;
+        if (GameObject.Find("Blocker") != null)
+        {
+            Console.WriteLine("Blocked: the input blocker is up");
+            return;
+        }
         var camera = Camera.main;
         Input.mousePosition = camera.WorldToScreenPoint(go.transform.position);
         Frame();
