@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
         public void SetPixels32(Color32[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
         public void Apply() { }
 
         /// <summary>Copies a block of RenderTexture.active into this texture at (destX, destY).</summary>
@@ -149,7 +147,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool mute, loop;
-        public float volume = 1f;
         private float _end, _left;
         private bool _paused;
 

@@ -179,7 +179,6 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) { Engine.coroutines.RemoveAll(c => c.routine == routine); }
         public void StopCoroutine(Coroutine routine) { Engine.coroutines.Remove(routine); }
-        public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.owner == this); }
 
         /// <summary>Calls the method after delay seconds of scaled time.</summary>
         public void Invoke(string methodName, float delay)
@@ -188,7 +187,6 @@ namespace UnityEngine
         }
 
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
     }
 
     public class Coroutine
