@@ -36,7 +36,6 @@ namespace GoogleMobileAds.Api
     public class BannerView
     {
         private readonly string _id;
-        private bool _visible;
 
         public BannerView(string id, AdSize size, AdPosition position)
         {
@@ -51,14 +50,12 @@ namespace GoogleMobileAds.Api
 
         public void Destroy()
         {
-            _visible = false;
             Debug.Log($"Ads: banner {_id} destroyed");
         }
 
         private void Set(bool visible)
         {
-            _visible = visible;
-            Debug.Log("Ads: banner " + (_visible ? "shown" : "hidden"));
+            Debug.Log("Ads: banner " + (visible ? "shown" : "hidden"));
         }
     }
 
