@@ -79,7 +79,7 @@ public static class SceneParts
     private static AudioSource VoiceLine(Transform parent, string clip, string caption, float length)
     {
         var go = Make.Go(clip, parent);
-        Make.Add<VoiceOver>(go, v => v.data = new List<Vector2> { new Vector2(0.2f, 0.6f), new Vector2(0.9f, length - 0.3f) });
+        Make.Add<VoiceOver>(go, v => v.data = new List<Vector2> { new Vector2(0.1f * length, 0.3f * length), new Vector2(0.45f * length, 0.85f * length) });
         Make.Add<CaptionItem>(go, c => c.text = caption);
         return Make.Add<AudioSource>(go, a => a.clip = new AudioClip(clip, length));
     }

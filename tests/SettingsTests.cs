@@ -235,6 +235,9 @@ public class SettingsTests
         game.Do("wait 0.8");
         Assert.False(mouth.activeSelf);
         Assert.Equal("16.7 ms (60 fps)", game.Get<Text>("FpsLabel").text);
+        // A pause while the bear stands still: the next line (life, after the heart) moves the mouth.
+        game.Do("wait 1.5", "focus false", "focus true", "drag Ear#2 0 0", "wait 3", "drag Hand#2 0 0", "wait 2", "drag Legs#1 0 0", "wait 2", "drag Heart 0 0", "wait 10");
+        Assert.True(mouth.activeSelf);
     }
 
     [Fact]
