@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -17,6 +19,8 @@ public static class Host
 
     /// <summary>Frames are paced at 60 a second of real time (the program); tests run them at once.</summary>
     public static bool RealTime;
+    private static readonly Stopwatch Clock = Stopwatch.StartNew();
+    private static long _frames;
 
     public static void Start(string dataFolder)
     {
@@ -32,6 +36,11 @@ public static class Host
     public static void Frame()
     {
         Engine.Frame(1f / Fps);
+        if (!RealTime) return;
+        // Each frame waits for its time; one late by more than a frame starts the count anew.
+        var ahead = ++_frames * 1000 / Fps - Clock.ElapsedMilliseconds;
+        if (ahead > 0) Thread.Sleep((int)ahead);
+        else if (ahead < -1000 / Fps) { Clock.Restart(); _frames = 0; }
     }
 
     public static void Quit()
@@ -48,17 +57,14 @@ public static class Host
         {
             case "quit": return false;
             case "wait":
-                for (int i = Mathf.RoundToInt(Float(words[1]) * Fps); i > 0; i--)
-                {
-                    Frame();
-                    if (RealTime) System.Threading.Thread.Sleep(1000 / Fps);
-                }
+                for (int i = Mathf.RoundToInt(Float(words[1]) * Fps); i > 0; i--) Frame();
                 return true;
             case "show": Show(); break;
             case "focus": Engine.Focus(bool.Parse(words[1])); break;
             case "call": Call(Find(words[1]), words[2], words.Skip(3).ToArray()); break;
             case "drag": Drag(Find(words[1]), new Vector3(Float(words[2]), Float(words[3]))); break;
             case "type": Find(words[1])?.GetComponentInChildren<InputField>().Type(string.Join(" ", words.Skip(2))); break;
+            case "scroll": Scroll(Find(words[1]), Float(words[2])); break;
             default: Console.WriteLine("Unknown command: " + words[0]); break;
         }
         Frame();
@@ -135,6 +141,12 @@ public static class Host
         Send(go, "OnMouseUp");
     }
 
+    /// <summary>A swipe that moves a scroll view's content up by that many units (down when negative).</summary>
+    private static void Scroll(GameObject content, float up)
+    {
+        if (content != null) content.transform.localPosition += new Vector3(0, up);
+    }
+
     private static void Send(GameObject go, string message)
     {
         foreach (var c in go.GetComponents<Component>()) Engine.Call(c, message);
@@ -153,7 +165,11 @@ public static class Host
                 if (c is RawImage r && r.texture != null && r.enabled) line += " texture=" + r.texture.name + "(" + r.texture.width + "x" + r.texture.height + ")";
                 if (c is Text t && t.text != "") line += " text=\"" + t.text + "\"";
                 if (c is TMPro.TextMeshProUGUI tm) line += " text=\"" + tm.text + "\"";
+                if (c is Renderer rd) line += " order=" + rd.sortingOrder + string.Concat(new[] { "_MainTex", "_MainTex2" }
+                    .Where(p => rd.sharedMaterial.GetTexture(p) != null).Select(p => " " + p + "=" + rd.sharedMaterial.GetTexture(p).name));
+                if (c is BearBody b) line += " color=" + b.toColor[0].GetColor("_CustomColorMultiplier");
             }
+            if (g.transform.localScale != Vector3.one) line += " scale=" + g.transform.localScale;
             Console.WriteLine(line);
             for (int k = 0; k < g.transform.childCount; k++) Print(g.transform.GetChild(k).gameObject, depth + 1);
         }

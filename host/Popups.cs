@@ -31,18 +31,23 @@ public static class Popups
             Toggle(p.transform, "CaptionsToggle", false, "UpdateCaptions", "TextCaptions"),
             Toggle(p.transform, "LargeCaptionsToggle", false, "UpdateCaptions", "EnlargeFonts"),
         });
-        Popup<Gallery>("Gallery", p => p.holders = Enumerable.Range(0, 7).Select(row =>
+        Popup<Gallery>("Gallery", p =>
         {
-            var holder = Make.Ui("Row" + (row + 1), p.transform, true, 0, 600 - row * 500, 1080, 500);
-            Make.Add<AspectRatioFitter>(holder);
-            return Make.Add<GalleryHolder>(holder, h => h.items = Enumerable.Range(1, 3).Select(i =>
-                Make.Add<GalleryItem>(Make.Ui((row * 3 + i).ToString(), holder.transform, true, -360 + (i - 1) * 360, 0, 340, 500), g =>
-                {
-                    g.image = Make.Raw("Shot", g.transform, true, 340, 500);
-                    g.item = Make.Ui("Item", g.transform, false);
-                    g.logo = Make.Image("Logo", g.item.transform);
-                })).ToList());
-        }).ToList());
+            // The scroll view's content: the rows move with it.
+            var rows = Make.Ui("Rows", p.transform).transform;
+            p.holders = Enumerable.Range(0, 7).Select(row =>
+            {
+                var holder = Make.Ui("Row" + (row + 1), rows, true, 0, 600 - row * 500, 1080, 500);
+                Make.Add<AspectRatioFitter>(holder);
+                return Make.Add<GalleryHolder>(holder, h => h.items = Enumerable.Range(1, 3).Select(i =>
+                    Make.Add<GalleryItem>(Make.Ui((row * 3 + i).ToString(), holder.transform, true, -360 + (i - 1) * 360, 0, 340, 500), g =>
+                    {
+                        g.image = Make.Raw("Shot", g.transform, true, 340, 500);
+                        g.item = Make.Ui("Item", g.transform, false);
+                        g.logo = Make.Image("Logo", g.item.transform);
+                    })).ToList());
+            }).ToList();
+        });
         Popup<AgePopup>("Age", p =>
         {
             p.animator = Make.Add<Animator>(p.gameObject);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.Threading;
 
 /// <summary>
@@ -20,18 +19,10 @@ public static class Program
             while ((line = Console.ReadLine()) != null) lines.Add(line);
             lines.CompleteAdding();
         }) { IsBackground = true }.Start();
-        var clock = Stopwatch.StartNew();
-        long frames = 0;
         while (!lines.IsCompleted)
         {
-            if (lines.TryTake(out var line))
-            {
-                if (!Host.Run(line)) break;
-            }
-            else Host.Frame();
-            frames++;
-            var ahead = frames * 1000 / Host.Fps - clock.ElapsedMilliseconds;
-            if (ahead > 0) Thread.Sleep((int)ahead);
+            if (!lines.TryTake(out var line)) Host.Frame();
+            else if (!Host.Run(line)) break;
         }
         Host.Quit();
     }

@@ -158,27 +158,26 @@ public class PhotoTests
     {
         using var game = new GameRun();
         var images = ImageManager.Instance;
-        for (int i = 1; i <= 4; i++)
+        for (int i = 1; i <= 13; i++)
         {
             images.CreateScreenshot();
             images.SaveToGallery(new Texture2D(i, 2));
         }
         game.Do("wait 3", "call GameController GalleryClick", "wait 0.1");
-        Assert.True(game.Active("Row2"));
-        Assert.False(game.Active("Row3"));
+        Assert.True(game.Active("Row5"));
+        Assert.False(game.Active("Row6"));
         var items = game.Get<Gallery>("GalleryPopup").holders.SelectMany(h => h.items).ToList();
         Assert.Equal(new[] { 1, 2, 3, 4 }, items.Take(4).Select(i => i.image.texture.width));
         Assert.True(items[3].item.activeSelf);
-        Assert.False(items[4].item.activeSelf || items[4].image.texture != null);
+        Assert.False(items[12].item.activeSelf || items[12].image.texture != null);
 
-        var row2 = game.Find("Row2").transform;
-        row2.localPosition = new Vector3(0, -3000);
-        game.Do("wait 0.1");
-        Assert.False(items[3].item.activeSelf || items[3].image.texture != null);
-        Assert.True(items[0].item.activeSelf);
-        row2.localPosition = new Vector3(0, 100);
-        game.Do("wait 0.1");
-        Assert.Equal(4, items[3].image.texture.width);
+        // A swipe up: the first row leaves the view and unloads, the fifth comes in and loads.
+        game.Do("scroll Rows 1000", "wait 0.1");
+        Assert.False(items[0].item.activeSelf || items[0].image.texture != null);
+        Assert.Equal(13, items[12].image.texture.width);
+        Assert.False(items[13].item.activeSelf || items[13].image.texture != null);
+        game.Do("scroll Rows -1000", "wait 0.1");
+        Assert.Equal(1, items[0].image.texture.width);
 
         game.Do("call 2 OnClick", "wait 0.1");
         Assert.Equal(2, game.Get<ShareCardScreen>("SharePopup").image.texture.width);

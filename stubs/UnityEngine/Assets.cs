@@ -116,13 +116,18 @@ namespace UnityEngine
     {
         public Material sharedMaterial;
         public int sortingOrder;
-        [NonSerialized] private Material _material;
+        [NonSerialized] private bool _ownMaterial;
 
-        /// <summary>This renderer's own copy of the shared material, made on first use.</summary>
+        /// <summary>This renderer's own copy of the shared material, made on first use; from then on
+        /// it is also the renderer's shared material.</summary>
         public Material material
         {
-            get { return _material ?? (_material = new Material(sharedMaterial)); }
-            set { _material = value; }
+            get
+            {
+                if (!_ownMaterial) sharedMaterial = new Material(sharedMaterial);
+                _ownMaterial = true;
+                return sharedMaterial;
+            }
         }
     }
 
