@@ -165,8 +165,12 @@ public static class Host
                 if (c is RawImage r && r.texture != null && r.enabled) line += " texture=" + r.texture.name + "(" + r.texture.width + "x" + r.texture.height + ")";
                 if (c is Text t && t.text != "") line += " text=\"" + t.text + "\"";
                 if (c is TMPro.TextMeshProUGUI tm) line += " text=\"" + tm.text + "\"";
-                if (c is Renderer rd) line += " order=" + rd.sortingOrder + string.Concat(new[] { "_MainTex", "_MainTex2" }
-                    .Where(p => rd.sharedMaterial.GetTexture(p) != null).Select(p => " " + p + "=" + rd.sharedMaterial.GetTexture(p).name));
+                if (c is Renderer rd)
+                {
+                    line += " order=" + rd.sortingOrder;
+                    foreach (var p in new[] { "_MainTex", "_MainTex2" })
+                        if (rd.sharedMaterial.GetTexture(p) is Texture tx) line += " " + p + "=" + tx.name;
+                }
                 if (c is BearBody b) line += " color=" + b.toColor[0].GetColor("_CustomColorMultiplier");
             }
             if (g.transform.localScale != Vector3.one) line += " scale=" + g.transform.localScale;
