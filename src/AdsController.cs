@@ -106,7 +106,7 @@ public class AdsController : MonoBehaviour
         }
         else
         {
-            Instance.banner.Hide();
+            Instance.HideBanner();
             Destroy(this.gameObject);
         }
     }

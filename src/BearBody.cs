@@ -51,7 +51,7 @@ public class BearBody : MonoBehaviour
     };
 
     /// <summary>
-    /// _pawsSwapped stays true once set, so later hand toys go onto the second paw pair.
+    /// _pawsSwapped follows the shown paw pair, so later hand toys go onto that pair.
     /// </summary>
     public void SwapPaws(bool v)
     {
@@ -60,7 +60,7 @@ public class BearBody : MonoBehaviour
             return;
         }
 
-        _pawsSwapped = true;
+        _pawsSwapped = v;
 
         pawLeft.gameObject.SetActive(!v);
         pawLeft2.gameObject.SetActive(v);
@@ -261,6 +261,11 @@ public class BearBody : MonoBehaviour
         if (slot == 1)
         {
             TurnOff(pawRight);
+            if (pawRight2 != null)
+            {
+                TurnOff(pawRight2);
+            }
+            _rightPawSet = false;
         }
         if (slot == 2)
         {

@@ -366,7 +366,8 @@ public class BearBuilder : MonoBehaviour
 
     /// <summary>
     /// Type "1" is backgrounds, "2" slogans, and anything else items. It returns the entry at the
-    /// stored index and saves the next one, wrapping to 0 at the end of the list.
+    /// stored index (0 when that is past the end of the list) and saves the next one, wrapping to 0
+    /// at the end of the list.
     /// </summary>
     public string GetNewCard(string type)
     {
@@ -388,6 +389,10 @@ public class BearBuilder : MonoBehaviour
             key = "CardItems";
         }
         int index = PlayerPrefsExt.GetInt(key);
+        if (index >= list.Length)
+        {
+            index = 0;
+        }
         var newIndex = index + 1;
         if (newIndex >= list.Length)
         {

@@ -79,6 +79,7 @@ public class CameraImage : MonoBehaviour {
             NatCam.Camera.SetPhotoResolution(ResolutionPreset.HighestResolution);
 
             NatCam.Play();
+            NatCam.OnStart -= OnStart;
             NatCam.OnStart += OnStart;
         }
     }
@@ -104,6 +105,10 @@ public class CameraImage : MonoBehaviour {
         } else {
             Texture2D snap = null;
             NatCam.PreviewFrame(ref snap);
+            // The earlier snapshot is no longer shown, so it is freed.
+            if (shot.texture != null) {
+                Destroy(shot.texture);
+            }
             shot.texture = snap;
             shot.enabled = enabled;
         }

@@ -59,7 +59,8 @@ public class CaptionController : MonoBehaviour {
     }
 
     public void Hide() {
-        _count--;
+        // The label shows only the latest caption, so none stays pending once it is hidden.
+        _count = 0;
         LabelObject.SetActive(false);
     }
 

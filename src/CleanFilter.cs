@@ -33,7 +33,11 @@ public class CleanFilter : MonoBehaviour
     }
 
     private void OnRenderImage(RenderTexture sourceTexture, RenderTexture destTexture) {
-        _rt = sourceTexture;
+        // The source is a temporary texture, released after this call, so the frame is copied.
+        if (_rt == null) {
+            _rt = new RenderTexture(sourceTexture.width, sourceTexture.height, 0);
+        }
+        Graphics.Blit(sourceTexture, _rt);
         Graphics.Blit(sourceTexture, destTexture);
     }
 }

@@ -97,7 +97,8 @@ public class ImageManager
     }
     
     /// <summary>
-    /// The next slot is the entry count + 1, wrapping to 1 past 21. SaveToGallery writes under the
+    /// The next slot is the entry count + 1; once all 21 are filled, the oldest is replaced in turn,
+    /// 1 to 21 again. SaveToGallery writes under the
     /// current ShotId, so it must run after this increment for the entry to find its file.
     /// </summary>
     public void CreateScreenshot() {
@@ -105,7 +106,7 @@ public class ImageManager
 
         int count = _data.Count + 1;
         if (count > MAX_SCREENSHOTS) {
-            count = 1;
+            count = (ShotId - 1) % MAX_SCREENSHOTS + 1;
         }
         if (_data.ContainsKey(count.ToString())) {
             _data[count.ToString()] = ShotId.ToString();

@@ -208,7 +208,7 @@ public static class MiniJsonExtensions
 	public static long GetInt(this Hashtable ht, string key)
 	{
 		if (ht.Contains(key) && ht[key] != null)
-			return Convert.ToInt32(ht[key]);
+			return Convert.ToInt64(ht[key]);
 		return 0;
 	}
 

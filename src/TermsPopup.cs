@@ -82,6 +82,7 @@ public class TermsPopup : MonoBehaviour
         else
         {
             content1.text = w.text;
+            w.Dispose();
         }
         timer = 0;
         timeOut = 5;
@@ -104,6 +105,7 @@ public class TermsPopup : MonoBehaviour
         else
         {
             content2.text = w.text;
+            w.Dispose();
         }
 
 

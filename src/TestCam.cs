@@ -37,6 +37,7 @@ public class TestCam : MonoBehaviour
                 //Start preview
                 NatCam.Play();
                 //Register for the OnStart Callback
+                NatCam.OnStart -= OnStart;
                 NatCam.OnStart += OnStart;
             }
         }
@@ -50,6 +51,11 @@ public class TestCam : MonoBehaviour
         //Assign NatCam's preview to our RawImage
         preview.texture = NatCam.Preview;
 
+    }
+
+    void OnDestroy()
+    {
+        NatCam.OnStart -= OnStart;
     }
 
 }

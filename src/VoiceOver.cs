@@ -37,6 +37,6 @@ public class VoiceOver : MonoBehaviour
 
     void TurnOff()
     {
-        BearBehaviour.Instance.mouthController.Turn(false, 24);
+        BearBehaviour.Instance.mouthController.Turn(false, fps);
     }
 }

@@ -154,5 +154,11 @@ public class AccessoryTests
         Assert.DoesNotContain("AfterAccessories shown", game.Output);
         Assert.True(game.Active("PhotoButton") && game.Active("BearSwitch") && !game.Active("Bar8"));
         Assert.Contains("Sound: TakeSelfie", game.Output);
+
+        // A new start with ads off: the builder scene's second ads controller meets no banner.
+        game.Quit();
+        game.Start();
+        game.Do("wait 3", "call GameController PlayClick", "wait 1");
+        Assert.True(game.Active("Bar0") && Engine.Errors.Count == 0);
     }
 }

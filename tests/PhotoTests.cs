@@ -190,6 +190,13 @@ public class PhotoTests
         Assert.Contains("Analytics: GalleryClose", game.Output);
         Assert.False(game.Active("GalleryPopup"));
         Assert.Null(items[0].image.texture);
+
+        // Past 21 shots the oldest slots are replaced in turn.
+        for (int i = 14; i <= 23; i++)
+        {
+            images.CreateScreenshot();
+        }
+        Assert.Equal(new[] { images.ScreenshotPath(22), images.ScreenshotPath(23), images.ScreenshotPath(3) }, new[] { "1", "2", "3" }.Select(images.TempPath));
     }
 
     [Fact]
