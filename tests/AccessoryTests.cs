@@ -22,7 +22,7 @@ public class AccessoryTests
     }
 
     [Fact]
-    public void J4_AccessoriesGoWhereTheyAreDroppedAndTheSlotGetsTheNext()
+    public void AccessoriesGoWhereTheyAreDroppedAndTheSlotGetsTheNext()
     {
         using var game = ToAccessories();
         game.Do("wait 1.2");
@@ -54,7 +54,7 @@ public class AccessoryTests
     }
 
     [Fact]
-    public void J5_WatchingAVideoGrantsTheNextFreeItem()
+    public void WatchingAVideoGrantsTheNextFreeItem()
     {
         using var game = ToAccessories();
         game.Do("wait 4", "call AccessoryController RewardedVideo", "call RewardPopup Watch", "wait 0.5");
@@ -72,7 +72,7 @@ public class AccessoryTests
     }
 
     [Fact]
-    public void J5_TenFreeItemsAtMostThenTheFirstButtonOpensXmas()
+    public void TenFreeItemsAtMostThenTheFirstButtonOpensXmas()
     {
         using var game = ToAccessories();
         game.Do("wait 4");
@@ -96,7 +96,7 @@ public class AccessoryTests
     }
 
     [Fact]
-    public void J5_WithNoVideoThePopupSaysSoAndGrantsNothing()
+    public void WithNoVideoThePopupSaysSoAndGrantsNothing()
     {
         using var game = new GameRun();
         game.Do("wait 3", "call GameController ShowRewardedPopup", "call RewardPopup Watch", "wait 2");
@@ -107,7 +107,7 @@ public class AccessoryTests
     }
 
     [Fact]
-    public void J6_TheShopListsTheProductsAndAnUnpaidBuyUnlocksNothing()
+    public void TheShopListsTheProductsAndAnUnpaidBuyUnlocksNothing()
     {
         using var game = ToAccessories();
         game.Do("wait 4");
@@ -130,7 +130,7 @@ public class AccessoryTests
     }
 
     [Fact]
-    public void J6_APaidBuyUnlocksTheCollectionAndRemoveAdsTurnsAdsOff()
+    public void APaidBuyUnlocksTheCollectionAndRemoveAdsTurnsAdsOff()
     {
         using var game = ToAccessories();
         game.Do("wait 4");

@@ -31,7 +31,7 @@ public class BuildTests
     }
 
     [Fact]
-    public void J2_EachDropDressesTheBearAndBringsTheNextBar()
+    public void EachDropDressesTheBearAndBringsTheNextBar()
     {
         using var game = new GameRun();
         game.Do("wait 3", "call GameController PlayClick", "wait 1", "drag Bear#3 450 -600", "wait 1");
@@ -62,7 +62,7 @@ public class BuildTests
     }
 
     [Fact]
-    public void J3_TheHeartBringsLifeThenFoodToFeed()
+    public void TheHeartBringsLifeThenFoodToFeed()
     {
         using var game = new GameRun();
         game.BuildBear().Take();
@@ -97,7 +97,7 @@ public class BuildTests
     }
 
     [Fact]
-    public void J3_SnowflakeLinesStartLaterAndTheFoodWaitsForThem()
+    public void SnowflakeLinesStartLaterAndTheFoodWaitsForThem()
     {
         using var game = new GameRun();
         game.BuildBear().Take();
@@ -114,7 +114,7 @@ public class BuildTests
     }
 
     [Fact]
-    public void J2_TheLegsBarPutsTheEarsPatternFirstAndSkipsItInTheRotation()
+    public void TheLegsBarPutsTheEarsPatternFirstAndSkipsItInTheRotation()
     {
         using var game = new GameRun();
         // The second build's ears bar goes on to p7, p8, ...; its legs bar goes on from p7 (the first stopped at p6).

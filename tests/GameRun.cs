@@ -77,19 +77,19 @@ public sealed class GameRun : IDisposable
     public T Get<T>(string name) { return Find(name).GetComponent<T>(); }
     public bool Active(string name) { return Find(name) != null; }
 
-    /// <summary>Builds a bear from the body bar to the legs (J2).</summary>
+    /// <summary>Builds a bear from the body bar to the legs.</summary>
     public GameRun BuildBear()
     {
         return Do("call GameController PlayClick", "wait 1", "drag Bear#2 0 0", "wait 3", "drag Color#3 0 0", "wait 2",
             "drag Face#1 0 0", "wait 2", "drag Ear#2 0 0", "wait 3", "drag Hand#2 0 0", "wait 2", "drag Legs#1 0 0", "wait 2");
     }
 
-    /// <summary>The heart, its life animation and line: the food bar (J3).</summary>
+    /// <summary>The heart, its life animation and line: the food bar.</summary>
     public GameRun ToFood() { return BuildBear().Do("drag Heart 0 0", "wait 14"); }
 
     public GameRun ToAccessories() { return ToFood().Do("call BearBuilder SkipFood", "wait 4"); }
 
-    /// <summary>The photo confirmed: the card bar (J7).</summary>
+    /// <summary>The photo confirmed: the card bar.</summary>
     public GameRun ToCard()
     {
         return ToAccessories().Do("call BearBuilder SkipFood", "wait 3", "call BearBuilder MakePhoto", "call BearBuilder ConfirmPhoto", "wait 6");

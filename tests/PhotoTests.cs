@@ -17,7 +17,7 @@ public class PhotoTests
     }
 
     [Fact]
-    public void J7_SkipFromAccessoriesTakesAndSavesAPhoto()
+    public void SkipFromAccessoriesTakesAndSavesAPhoto()
     {
         using var game = new GameRun();
         game.ToAccessories().Do("call AccessoryController RewardedVideo", "call RewardPopup Watch", "wait 2");
@@ -76,7 +76,7 @@ public class PhotoTests
 
     /// <summary>The pose waits for two seconds of unpaused animation; confirming before it ends the wait.</summary>
     [Fact]
-    public void J7_ThePoseCountsOnlyUnpausedTimeAndConfirmStopsIt()
+    public void ThePoseCountsOnlyUnpausedTimeAndConfirmStopsIt()
     {
         using var game = new GameRun();
         ToPhoto(game).Do("wait 1.5", "call BearBuilder MakePhoto", "wait 3");
@@ -88,7 +88,7 @@ public class PhotoTests
     /// <summary>Once the camera was asked for, a refused permission shows the popup at the builder's start and
     /// instead of the camera; the photo is still taken.</summary>
     [Fact]
-    public void J7_WithoutCameraPermissionThePopupShowsAndThePhotoGoesOn()
+    public void WithoutCameraPermissionThePopupShowsAndThePhotoGoesOn()
     {
         using var game = new GameRun();
         game.ToCard().Do("call GameController HomeClick", "wait 1");
@@ -109,7 +109,7 @@ public class PhotoTests
     }
 
     [Fact]
-    public void J8_TheCardIsMadeSavedAndFinished()
+    public void TheCardIsMadeSavedAndFinished()
     {
         using var game = new GameRun();
         game.ToCard().Do("drag Card#1 0 0", "drag Card#2 0 800", "drag Card#3 400 0", "drag Card#3 500 0");
@@ -154,7 +154,7 @@ public class PhotoTests
     }
 
     [Fact]
-    public void J9_TheGalleryShowsSavedCardsAndSharesOne()
+    public void TheGalleryShowsSavedCardsAndSharesOne()
     {
         using var game = new GameRun();
         var images = ImageManager.Instance;
@@ -200,7 +200,7 @@ public class PhotoTests
     }
 
     [Fact]
-    public void J9_AnEmptyGalleryShowsOneEmptyRow()
+    public void AnEmptyGalleryShowsOneEmptyRow()
     {
         using var game = new GameRun();
         game.Do("wait 3", "call GameController GalleryClick", "wait 0.1");

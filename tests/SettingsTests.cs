@@ -33,7 +33,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J10_TogglesShowFlipAndKeepTheSettings()
+    public void TogglesShowFlipAndKeepTheSettings()
     {
         using var game = new GameRun();
         game.Do("wait 3", "call GameController SettingsClick");
@@ -53,7 +53,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J10_ACaptionShowsInTheChosenLabelForTheLineAndASecond()
+    public void ACaptionShowsInTheChosenLabelForTheLineAndASecond()
     {
         using var game = new GameRun();
         game.Do("call GameController SettingsClick", "call CaptionsToggle OnClick", "call LargeCaptionsToggle OnClick", "call SettingsPopup Close");
@@ -66,7 +66,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J10_CaptionsOffShowNoneUntilTurnedOnDuringTheLine()
+    public void CaptionsOffShowNoneUntilTurnedOnDuringTheLine()
     {
         using var game = new GameRun();
         game.Do(ToFace);
@@ -102,7 +102,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J11_TheGateOpensTheLinkAndTheLegalTextsWithTheirFetchedTexts()
+    public void TheGateOpensTheLinkAndTheLegalTextsWithTheirFetchedTexts()
     {
         using var server = Serve(out var url, "privacy2.txt", "privacy1.txt", "terms2.txt");
         var setting = Environment.GetEnvironmentVariable("LEGAL_TEXTS_URL");
@@ -150,7 +150,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J11_TheGateTakesAYearAfter1900AtLeast18YearsBack()
+    public void TheGateTakesAYearAfter1900AtLeast18YearsBack()
     {
         using var game = new GameRun();
         game.ExpectedErrors = 1;
@@ -175,7 +175,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J12_ASecondStartSeesTheSavedProgress()
+    public void ASecondStartSeesTheSavedProgress()
     {
         using var game = new GameRun();
         game.Do("wait 3", "call GameController PlayClick");
@@ -193,7 +193,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J12_PrefsWithoutTheDataTableStartClean()
+    public void PrefsWithoutTheDataTableStartClean()
     {
         using var game = new GameRun();
         game.Do("wait 3", "call GameController SettingsClick", "call SoundToggle OnClick", "call GameController PlayClick");
@@ -209,7 +209,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J13_TheMouthFollowsTheLineAndFocusPausesTheBear()
+    public void TheMouthFollowsTheLineAndFocusPausesTheBear()
     {
         using var game = new GameRun();
         game.Do(ToFace);
@@ -241,7 +241,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J13_TheBearResumesOnlyWhenThePhotoAndFocusPausesEnd()
+    public void TheBearResumesOnlyWhenThePhotoAndFocusPausesEnd()
     {
         using var game = new GameRun();
         game.ToAccessories().Do("call BearBuilder SkipFood", "wait 3.5");
@@ -259,7 +259,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J14_TestCamStartsTheFrontCameraOnlyWithPermission()
+    public void TestCamStartsTheFrontCameraOnlyWithPermission()
     {
         using var game = new GameRun();
         var preview = game.Do("call GameController PlayClick", "wait 2").Get<RawImage>("TestCamPreview");

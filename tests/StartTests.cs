@@ -5,7 +5,7 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void J1_StartShowsTheOpeningThenTheMenu()
+    public void StartShowsTheOpeningThenTheMenu()
     {
         using var game = new GameRun();
         Assert.Equal(60, Application.targetFrameRate);
