@@ -146,9 +146,9 @@ public class BearBehaviour : MonoBehaviour
                           };
         // The ear animation index also picks which ear sound plays in PlayEar, so ears and the
         // sound branches must stay aligned.
-        var w = UnityEngine.Random.Range(0, ears.Length);
-        Play(ears[w], onFinish);
-        StartCoroutine(PlayEar(w));
+        var earId = UnityEngine.Random.Range(0, ears.Length);
+        Play(ears[earId], onFinish);
+        StartCoroutine(PlayEar(earId));
     }
 
     IEnumerator PlayEar(int id)

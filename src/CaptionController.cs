@@ -25,12 +25,12 @@ public class CaptionController : MonoBehaviour {
         get { return PlayerPrefsExt.GetInt("TextCaptions") == 1; }
     }
 
-    public bool EnglargeFonts {
+    public bool EnlargeFonts {
         get { return PlayerPrefsExt.GetInt("EnlargeFonts") == 1; }
     }
 
     public Text Label {
-        get { return EnglargeFonts ? largeText : smallText; }
+        get { return EnlargeFonts ? largeText : smallText; }
     }
 
     public GameObject LabelObject {

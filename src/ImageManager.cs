@@ -131,8 +131,8 @@ public class ImageManager
 
     public bool IsSavedToCameraRoll(string id) {
         // PathData is keyed by shot id, so the slot is mapped to its shot id first.
-        string idWiki = _data.GetString(id);
-        return _pathData.ContainsKey(idWiki);
+        string shotId = _data.GetString(id);
+        return _pathData.ContainsKey(shotId);
     }
 
     public string TempPath(string id) {

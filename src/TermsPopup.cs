@@ -26,22 +26,22 @@ public class TermsPopup : MonoBehaviour
     private void Awake()
     {
         float r = Camera.main.aspect;
-        float basRatio = 0.75f;
-        float basDif = 150;
-        float multiplier = r / basRatio;
-        float mdif = basDif * multiplier;
+        float baseRatio = 0.75f;
+        float baseInset = 150;
+        float multiplier = r / baseRatio;
+        float inset = baseInset * multiplier;
 
-        var rect = scrollView.offsetMax;
-        rect.x = -mdif;
-        scrollView.offsetMax = rect;
+        var offset = scrollView.offsetMax;
+        offset.x = -inset;
+        scrollView.offsetMax = offset;
 
-        rect = scrollView.offsetMin;
-        rect.x = mdif;
-        scrollView.offsetMin = rect;
+        offset = scrollView.offsetMin;
+        offset.x = inset;
+        scrollView.offsetMin = offset;
 
-        rect = privacyText.offsetMin;
-        rect.x = mdif + 8;
-        privacyText.offsetMin = rect;
+        offset = privacyText.offsetMin;
+        offset.x = inset + 8;
+        privacyText.offsetMin = offset;
     }
 
 
