@@ -53,9 +53,8 @@ public class AnimationBehaviour : MonoBehaviour
         _clip = clip;
         if (useGlobalPosition)
         {
-            // 1920 is the reference height in world units, so 1920 * aspect is the screen width;
-            // the clip is placed at the left edge plus offset.
-            var x = 1920f * Camera.main.aspect;
+            // The clip is placed at the screen's left edge plus offset.
+            var x = GameController.ScreenWidth;
             _clip.transform.localPosition = new Vector2(-x / 2f, 0) + offset;
         }
         else

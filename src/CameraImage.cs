@@ -131,8 +131,8 @@ public class CameraImage : MonoBehaviour {
         // Width is the 1920-unit reference height times the preview aspect, e.g. a 1280x720
         // preview gives 1920 * 1.78 ≈ 3413.
         float aspect = NatCam.Preview.width / (float)NatCam.Preview.height;
-        preview.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 1920f * aspect);
-        shot.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 1920f * aspect);
+        preview.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, GameController.ScreenHeight * aspect);
+        shot.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, GameController.ScreenHeight * aspect);
     }
 
     void OnDestroy() {
