@@ -65,7 +65,7 @@ public class AccessoryDataController : MonoBehaviour
         if (type == "1")
         {
             data = Heads;
-            key = AccessoryDataController.HEAD_KEY;
+            key = HEAD_KEY;
         }
         else if (type == "2")
         {
@@ -93,9 +93,7 @@ public class AccessoryDataController : MonoBehaviour
         PlayerPrefsExt.SetInt(key, j);
 
         string path = "Accessories/Bar/" + GetCollectionName(data[i]) + "/" + key + "/" + data[i];
-        Sprite sprite = Resources.Load<Sprite>(path);
-
-        return sprite;
+        return Resources.Load<Sprite>(path);
     }
 
     /// <summary>

@@ -33,8 +33,7 @@ public class BackgroundBehaviour : MonoBehaviour
             // Otherwise the image is taller than the view and is shifted down by half the excess
             // height.
             var yShift = h * transform.localScale.y - baseHeight;
-            var finalShift = yShift / 2f;
-            transform.position -= new Vector3(0, finalShift);
+            transform.position -= new Vector3(0, yShift / 2f);
         }
     }
 }

@@ -236,8 +236,7 @@ public class BearBehaviour : MonoBehaviour
             delay = 5f;
         }
         Invoke("LifeSound", delay);
-        var wait = ac.length + delay;
-        yield return new WaitForSeconds(wait);
+        yield return new WaitForSeconds(ac.length + delay);
         ShowAdsAfterLife();
     }
 
